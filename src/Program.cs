@@ -8,7 +8,6 @@ namespace ADTool
         [STAThread]
         static void Main()
         {
-            Application.EnableVisualStyles();
             Application.Run(new MainForm());
         }
     }
