@@ -86,46 +86,52 @@ namespace ADTool
             //These variables are used to set up a property list and then assign them to the PropertyDictionary.
             Dictionary<string, ResultProperty> PropertyDictionary = new Dictionary<string,ResultProperty>(); //Creating a Dictionary to hold props for user accounts.
             //Instead of using the DirectoryEntry class, we're using Directory Services, which has better search functionality.
-            DirectorySearcher DirectorySearcController = new DirectorySearcher(new DirectoryEntry(GetDomain()));
-            // ServerTimeLimit and ClientTimeout both cap the lookup at 3000 ms (3 seconds); a slow
-            // or unreachable domain controller ends the search instead of hanging the form.
-            DirectorySearcController.ServerTimeLimit = new TimeSpan(0, 0, 0, 0, 3000); //Time limit set for server < 3 seconds.
-            DirectorySearcController.ClientTimeout = new TimeSpan(0, 0, 0, 0, 3000);  //Time limit set for client < 3 seconds.
-            DirectorySearcController.PageSize = 1000; //Page size set to 1000. Ability to retrieve TONS of records in x amount of pagesize.
-            DirectorySearcController.SizeLimit = 100000; //Total amount of records we want to retrieve. We'll limit it to 1 lakh for now.
-            //We're using the filter here to look for objects based on the request.
-            //The object's properties are pulled on the basis of what we're looking for. If the Filter says Username then we search AD by Username.
-            DirectorySearcController.Filter = ("(&(objectClass=" + EscapeFilterValue(_ObjClass) + ")" + "(" + EscapeFilterValue(_SearchType) + "=" + EscapeFilterValue(_ObjToSearch) + "))");
-            //FindAll finds all of the information based on the filter. If you're looking for one record (object). Use FindOne.
-            //Before trying to find Account Info from AD. Make sure you have a valid Username.
-            SearchResult ResultObjProperties = DirectorySearcController.FindOne(); //Find's One Object in AD
-            //Assigning the properties of the Found Object to the collection.
-            foreach (string ObjProps in ResultObjProperties.Properties.PropertyNames) //Grab All Properties of the Searched Object in AD
+            //The entry and the searcher are disposed however the search ends.
+            using (DirectoryEntry SearchRoot = new DirectoryEntry(GetDomain()))
+            using (DirectorySearcher DirectorySearcController = new DirectorySearcher(SearchRoot))
             {
-                // Attributes with several values are copied into an object array, one value
-                // becomes a single object and zero values are stored as null, so callers must
-                // check which form each ResultProperty holds.
-                if (ResultObjProperties.Properties[ObjProps].Count > 1)
+                // ServerTimeLimit and ClientTimeout both cap the lookup at 3000 ms (3 seconds); a slow
+                // or unreachable domain controller ends the search instead of hanging the form.
+                DirectorySearcController.ServerTimeLimit = new TimeSpan(0, 0, 0, 0, 3000); //Time limit set for server < 3 seconds.
+                DirectorySearcController.ClientTimeout = new TimeSpan(0, 0, 0, 0, 3000);  //Time limit set for client < 3 seconds.
+                DirectorySearcController.PageSize = 1000; //Page size set to 1000. Ability to retrieve TONS of records in x amount of pagesize.
+                DirectorySearcController.SizeLimit = 100000; //Total amount of records we want to retrieve. We'll limit it to 1 lakh for now.
+                //We're using the filter here to look for objects based on the request.
+                //The object's properties are pulled on the basis of what we're looking for. If the Filter says Username then we search AD by Username.
+                DirectorySearcController.Filter = ("(&(objectClass=" + EscapeFilterValue(_ObjClass) + ")" + "(" + EscapeFilterValue(_SearchType) + "=" + EscapeFilterValue(_ObjToSearch) + "))");
+                //FindAll finds all of the information based on the filter. If you're looking for one record (object). Use FindOne.
+                //Before trying to find Account Info from AD. Make sure you have a valid Username.
+                SearchResult ResultObjProperties = DirectorySearcController.FindOne(); //Find's One Object in AD
+                //No matching object gives an empty dictionary.
+                if (ResultObjProperties == null)
                 {
-                    List<object> cList = new List<object>();
-                    foreach (object coll in ResultObjProperties.Properties[ObjProps])
+                    return PropertyDictionary;
+                }
+                //Assigning the properties of the Found Object to the collection.
+                foreach (string ObjProps in ResultObjProperties.Properties.PropertyNames) //Grab All Properties of the Searched Object in AD
+                {
+                    // Attributes with several values are copied into an object array, one value
+                    // becomes a single object and zero values are stored as null, so callers must
+                    // check which form each ResultProperty holds.
+                    if (ResultObjProperties.Properties[ObjProps].Count > 1)
                     {
-                        cList.Add(coll);
+                        List<object> cList = new List<object>();
+                        foreach (object coll in ResultObjProperties.Properties[ObjProps])
+                        {
+                            cList.Add(coll);
+                        }
+                        PropertyDictionary.Add(ObjProps, new ResultProperty(cList.ToArray()));
                     }
-                    PropertyDictionary.Add(ObjProps, new ResultProperty(cList.ToArray()));
-                }
-                else if (ResultObjProperties.Properties[ObjProps].Count == 1)
-                {
-                    PropertyDictionary.Add(ObjProps, new ResultProperty(ResultObjProperties.Properties[ObjProps][0]));
-                }
-                else
-                {
-                    PropertyDictionary.Add(ObjProps, new ResultProperty(null));
+                    else if (ResultObjProperties.Properties[ObjProps].Count == 1)
+                    {
+                        PropertyDictionary.Add(ObjProps, new ResultProperty(ResultObjProperties.Properties[ObjProps][0]));
+                    }
+                    else
+                    {
+                        PropertyDictionary.Add(ObjProps, new ResultProperty(null));
+                    }
                 }
             }
-            // The searcher is only disposed when the loop finishes; if FindOne returns null or an
-            // exception is thrown, this line is skipped.
-            DirectorySearcController.Dispose();
             return PropertyDictionary;
 
         }

@@ -48,7 +48,7 @@ namespace ADTool
             Controls.Add(Field);
             return Field;
         }
-        //Lists the first matching object's attributes, or shows why the search failed.
+        //Lists the first matching object's attributes, or shows that none matched or why the search failed.
         private void SearchButton_Click(object sender, EventArgs e)
         {
             PropertyList.Items.Clear();
@@ -62,6 +62,10 @@ namespace ADTool
                     //Several values are joined, one is shown as it is, none (null) as an empty cell.
                     string ValueText = Value is object[] ? string.Join("; ", (object[])Value) : Convert.ToString(Value);
                     PropertyList.Items.Add(new ListViewItem(new string[] { Prop.Key, ValueText }));
+                }
+                if (PropertyList.Items.Count == 0)
+                {
+                    MessageLabel.Text = "No matching object found.";
                 }
             }
             catch (Exception ex)

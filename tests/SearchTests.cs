@@ -62,8 +62,9 @@ namespace ADTool.Tests
         public void NoMatchShowsMessageAndWindowSearchesAgain()
         {
             MainForm Window = new MainForm();
+            Assert.Empty(new ActiveDirectorySearcher("user", "sAMAccountName", "nobody", Domain).UserPropertyDictionary);
             Search(Window, "nobody");
-            Assert.NotEqual("", Window.MessageLabel.Text);
+            Assert.Equal("No matching object found.", Window.MessageLabel.Text);
             Assert.Empty(Window.PropertyList.Items);
             Search(Window, "jdoe");
             Assert.Equal("", Window.MessageLabel.Text);
