@@ -88,20 +88,20 @@ namespace ADTool
             //Instead of using the DirectoryEntry class, we're using Directory Services, which has better search functionality.
             //The entry and the searcher are disposed however the search ends.
             using (DirectoryEntry SearchRoot = new DirectoryEntry(GetDomain()))
-            using (DirectorySearcher DirectorySearcController = new DirectorySearcher(SearchRoot))
+            using (DirectorySearcher Searcher = new DirectorySearcher(SearchRoot))
             {
                 // ServerTimeLimit and ClientTimeout both cap the lookup at 3000 ms (3 seconds); a slow
                 // or unreachable domain controller ends the search instead of hanging the form.
-                DirectorySearcController.ServerTimeLimit = new TimeSpan(0, 0, 0, 0, 3000); //Time limit set for server < 3 seconds.
-                DirectorySearcController.ClientTimeout = new TimeSpan(0, 0, 0, 0, 3000);  //Time limit set for client < 3 seconds.
-                DirectorySearcController.PageSize = 1000; //Page size set to 1000. Ability to retrieve TONS of records in x amount of pagesize.
-                DirectorySearcController.SizeLimit = 100000; //Total amount of records we want to retrieve. We'll limit it to 1 lakh for now.
+                Searcher.ServerTimeLimit = new TimeSpan(0, 0, 0, 0, 3000); //Time limit set for server < 3 seconds.
+                Searcher.ClientTimeout = new TimeSpan(0, 0, 0, 0, 3000);  //Time limit set for client < 3 seconds.
+                Searcher.PageSize = 1000; //Page size set to 1000. Ability to retrieve TONS of records in x amount of pagesize.
+                Searcher.SizeLimit = 100000; //Total amount of records we want to retrieve. We'll limit it to 1 lakh for now.
                 //We're using the filter here to look for objects based on the request.
                 //The object's properties are pulled on the basis of what we're looking for. If the Filter says Username then we search AD by Username.
-                DirectorySearcController.Filter = ("(&(objectClass=" + EscapeFilterValue(_ObjClass) + ")" + "(" + EscapeFilterValue(_SearchType) + "=" + EscapeFilterValue(_ObjToSearch) + "))");
+                Searcher.Filter = ("(&(objectClass=" + EscapeFilterValue(_ObjClass) + ")" + "(" + EscapeFilterValue(_SearchType) + "=" + EscapeFilterValue(_ObjToSearch) + "))");
                 //FindAll finds all of the information based on the filter. If you're looking for one record (object). Use FindOne.
                 //Before trying to find Account Info from AD. Make sure you have a valid Username.
-                SearchResult ResultObjProperties = DirectorySearcController.FindOne(); //Find's One Object in AD
+                SearchResult ResultObjProperties = Searcher.FindOne(); //Find's One Object in AD
                 //No matching object gives an empty dictionary.
                 if (ResultObjProperties == null)
                 {
