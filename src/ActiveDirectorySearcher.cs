@@ -25,8 +25,7 @@ namespace ADTool
         }
         private string GetDomain()
         {
-            string ADPath = "LDAP://" + _Domain;
-            return ADPath;
+            return "LDAP://" + _Domain;
         }
         private string GetObjectClass()
         {
@@ -98,7 +97,7 @@ namespace ADTool
                 Searcher.SizeLimit = 100000; //Total amount of records we want to retrieve. We'll limit it to 1 lakh for now.
                 //We're using the filter here to look for objects based on the request.
                 //The object's properties are pulled on the basis of what we're looking for. If the Filter says Username then we search AD by Username.
-                Searcher.Filter = ("(&(objectClass=" + EscapeFilterValue(_ObjClass) + ")" + "(" + EscapeFilterValue(_SearchType) + "=" + EscapeFilterValue(_ObjToSearch) + "))");
+                Searcher.Filter = "(&(objectClass=" + EscapeFilterValue(_ObjClass) + ")" + "(" + EscapeFilterValue(_SearchType) + "=" + EscapeFilterValue(_ObjToSearch) + "))";
                 //FindAll finds all of the information based on the filter. If you're looking for one record (object). Use FindOne.
                 //Before trying to find Account Info from AD. Make sure you have a valid Username.
                 SearchResult ResultObjProperties = Searcher.FindOne(); //Find's One Object in AD
